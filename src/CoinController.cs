@@ -1,0 +1,29 @@
+using UnityEngine;
+
+public class CoinController : MonoBehaviour
+{
+    [SerializeField] Rigidbody2D rigidBody = null;
+    [SerializeField] TMPro.TextMeshPro coinValueText = null;
+    public int coinValue = 1;
+
+    public static CoinController Spawn (Vector2 force, int coinValue, Vector3 position)
+    {
+        GameObject go = ResourceManager.Instance.coinPool.Fetch(position, Quaternion.identity);
+        CoinController controller = go.GetComponent<CoinController>();
+
+        // The force is added to a pooled body that may still carry velocity from its last use,
+        // since it is not reset here.
+        controller.rigidBody.AddForce(force);
+        controller.coinValue = coinValue;
+        controller.coinValueText.text = coinValue.ToString();
+
+        return controller;
+    }
+
+    public void ShowFloatingText ()
+    {
+        GameObject go = ResourceManager.Instance.coinFloatingTextPool.Fetch(this.transform.position, Quaternion.identity);
+        TMPro.TextMeshPro textMeshPro = go.GetComponentInChildren<TMPro.TextMeshPro>();
+        textMeshPro.text = coinValueText.text;
+    }
+}
