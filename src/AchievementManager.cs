@@ -28,7 +28,12 @@ public class AchievementManager : MonoBehaviour
         PersistantData.Instance.OnGamesPlayedUpdated += OnGamesPlayedUpdated;
         PersistantData.Instance.OnFireSpeedUpgraded += OnFireSpeedUpgraded;
         PersistantData.Instance.OnBallBlasted += OnBallBlasted;
+        PersistantData.Instance.OnPassedLevel += OnPassedLevel;
         GameManager.Instance.OnScoreUpdated += OnScoreUpdated;
+
+        // The streak is counted when PersistantData first loads, before any handler is subscribed,
+        // so the best streak so far is checked here.
+        OnConsecutiveDaysUpdated(PersistantData.Instance.GetMaxConsecutiveDaysPlayed());
     }
 
     /// <summary>
@@ -42,6 +47,7 @@ public class AchievementManager : MonoBehaviour
         PersistantData.Instance.OnGamesPlayedUpdated -= OnGamesPlayedUpdated;
         PersistantData.Instance.OnFireSpeedUpgraded -= OnFireSpeedUpgraded;
         PersistantData.Instance.OnBallBlasted -= OnBallBlasted;
+        PersistantData.Instance.OnPassedLevel -= OnPassedLevel;
         GameManager.Instance.OnScoreUpdated -= OnScoreUpdated;
     }
 

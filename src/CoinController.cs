@@ -11,8 +11,8 @@ public class CoinController : MonoBehaviour
         GameObject go = ResourceManager.Instance.coinPool.Fetch(position, Quaternion.identity);
         CoinController controller = go.GetComponent<CoinController>();
 
-        // The force is added to a pooled body that may still carry velocity from its last use,
-        // since it is not reset here.
+        // A pooled body may still carry velocity from its last use, so it is cleared first.
+        controller.rigidBody.velocity = Vector2.zero;
         controller.rigidBody.AddForce(force);
         controller.coinValue = coinValue;
         controller.coinValueText.text = coinValue.ToString();

@@ -27,13 +27,12 @@ public class CollectCoin : ExitAnim
         transform.localScale = Vector3.zero;
     }
     /// <summary>
-    /// Total of the start delay, the 0.1 s pop-in, the 0.1 s grow and the 0.1 s shrink, and the 0.7
-    /// s path. With a delay of 0.3 that gives 0.3 + 0.1 + 0.1 + 0.7 = 1.2 s, though the shrink step
-    /// is counted once where the sequence has two.
+    /// Total of the start delay, the 0.1 s pop-in, the 0.1 s grow, the 0.1 s shrink and the 0.7 s
+    /// path. With a delay of 0.3 that gives 0.3 + 0.1 + 0.1 + 0.1 + 0.7 = 1.3 s.
     /// </summary>
     public override float GetTransitionTime()
     {
-        return startDelay + 0.1f + 0.1f + pathDuration;
+        return startDelay + 0.1f + 0.1f + 0.1f + pathDuration;
     }
 
     public override void DoExitAnim()

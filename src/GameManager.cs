@@ -147,9 +147,9 @@ public class GameManager : MonoBehaviour
 
     IEnumerator UnScaleTime()
     {
-        // The loop stops once the time scale reaches GAME_TIME_SCALE. If the player pauses again
-        // mid-ramp, the scale is set to 0 but the coroutine keeps raising it.
-        while (Time.timeScale < GAME_TIME_SCALE)
+        // The loop stops once the time scale reaches GAME_TIME_SCALE, or once the player pauses
+        // again mid-ramp.
+        while (Time.timeScale < GAME_TIME_SCALE && !Paused)
         {
             Time.timeScale += Time.unscaledDeltaTime * unPauseSpeed;
             if (Time.timeScale >= GAME_TIME_SCALE)
@@ -288,6 +288,7 @@ public class GameManager : MonoBehaviour
     public void ShowAppRatingScreen()
     {
         ratingScreen.SetActive(true);
+        PersistantData.Instance.SetLastRatingScreenTime();
     }
 
     public bool ShouldShowAppRating()

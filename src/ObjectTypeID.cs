@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ObjectTypeID : MonoBehaviour
+{
+    public ObjectID objectID;
+}
