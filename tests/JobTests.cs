@@ -164,6 +164,8 @@ public class JobTests
         Play.Do("click WatchAd");
         Play.Frames(1);
         Assert.Equal(315, Play.Data.coins);
+        Assert.True(Play.Until(() => Play.Active("CoinBonus") == null, 300));
+        Assert.All(Engine.Live<CollectCoin>(), coin => Assert.Equal(0f, coin.transform.localScale.x));
         Assert.True(Play.Until(() => Play.Active("Play") != null, 300));
     }
 
