@@ -94,11 +94,6 @@ namespace DG.Tweening
             get { return items.Count > 0 && items.TrueForAll(i => i.tween.Dead); }
         }
 
-        internal override float Length
-        {
-            get { return delay + duration; }
-        }
-
         public Sequence Append(Tween tween)
         {
             DOTween.active.Remove(tween);

@@ -114,18 +114,10 @@ namespace UnityEngine
             touching.Clear();
         }
 
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        public static void IgnoreLayerCollision(int layer1, int layer2)
         {
-            if (ignore)
-            {
-                ignoredLayers.Add((layer1, layer2));
-                ignoredLayers.Add((layer2, layer1));
-            }
-            else
-            {
-                ignoredLayers.Remove((layer1, layer2));
-                ignoredLayers.Remove((layer2, layer1));
-            }
+            ignoredLayers.Add((layer1, layer2));
+            ignoredLayers.Add((layer2, layer1));
         }
 
         /// <summary>One fixed step: bodies fall and move, then new contacts are reported once.</summary>
