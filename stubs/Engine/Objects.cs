@@ -108,9 +108,10 @@ namespace UnityEngine
             return copy;
         }
 
+        /// <summary>Only game objects are destroyed here; the scripts destroy nothing else.</summary>
         public static void Destroy(Object obj)
         {
-            Engine.destroyQueue.Add(obj is Component c ? c.gameObject : (GameObject)obj);
+            Engine.destroyQueue.Add((GameObject)obj);
         }
 
         public static void DontDestroyOnLoad(Object obj)
