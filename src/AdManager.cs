@@ -16,7 +16,7 @@ public class AdManager : MonoBehaviour , AppodealAds.Unity.Common.IPermissionGra
 
     /// <summary>
     /// Set by ShowRewardedAd; each new call replaces the previous pair, so only the latest caller
-    /// is notified.
+    /// is notified, and the pair is dropped once one of them has run.
     /// </summary>
     System.Action OnSuccess;
     System.Action OnNonSuccess;
@@ -86,11 +86,13 @@ public class AdManager : MonoBehaviour , AppodealAds.Unity.Common.IPermissionGra
         if (callSuccessCallback)
         {
             // Each flag is cleared after its callback runs, so a callback fires once per SDK
-            // event; clearing happens even when no callback is set.
+            // event; clearing happens even when no callback is set. The pair is dropped too, so a
+            // later event does not call it again.
             if (OnSuccess != null)
                 OnSuccess();
 
             callSuccessCallback = false;
+            OnSuccess = OnNonSuccess = null;
         }
 
         if (callNonSuccessCallback)
@@ -99,6 +101,7 @@ public class AdManager : MonoBehaviour , AppodealAds.Unity.Common.IPermissionGra
                 OnNonSuccess();
 
             callNonSuccessCallback = false;
+            OnSuccess = OnNonSuccess = null;
         }
     }
 
@@ -181,8 +184,7 @@ public class AdManager : MonoBehaviour , AppodealAds.Unity.Common.IPermissionGra
 
     public void onRewardedVideoLoaded(bool precache) { }
     /// <summary>
-    /// A failed load reports non-success to the current caller, even one that has not asked to show
-    /// an ad yet.
+    /// A failed load reports non-success to the caller still waiting on its ad, if there is one.
     /// </summary>
     public void onRewardedVideoFailedToLoad() { callNonSuccessCallback = true; }
     public void onRewardedVideoShown() { }

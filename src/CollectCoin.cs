@@ -58,8 +58,8 @@ public class CollectCoin : ExitAnim
         // game is paused.
         sequence.PrependInterval(startDelay)
             .Append(rectTransform.DOScale(1f, 0.1f))
-                        .Append(rectTransform.DOAnchorPos(path[0], pathDuration / 4))
                         .Append(rectTransform.DOAnchorPos(path[1], pathDuration / 4))
+                        .Append(rectTransform.DOAnchorPos(path[2], pathDuration / 4))
             .Append(rectTransform.DOScale(1.2f, 0.1f))
             .Append(transform.DOMove(endPos.transform.position, pathDuration / 2).SetEase(Ease.InOutQuad))
             .Append(rectTransform.DOScale(0, 0.1f))

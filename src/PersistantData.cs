@@ -85,8 +85,9 @@ public class PersistantData
         if (consecutiveLosses > 1)
         {
             // Difficulty eases with repeated losses. The second loss in a row subtracts 0.12 × 2 ×
-            // 1 = 0.24, and the third subtracts 0.54. Nothing stops the value from going negative.
-            hitPointMultiplier -= 0.12f * consecutiveLosses * (consecutiveLosses / 2.0f);
+            // 1 = 0.24, and the third subtracts 0.54. The value stops at 0, so balls keep their hit
+            // points.
+            hitPointMultiplier = Mathf.Max(0f, hitPointMultiplier - 0.12f * consecutiveLosses * (consecutiveLosses / 2.0f));
         }
         PlayerPrefs.SetInt("consecutiveWins", consecutiveWins);
         PlayerPrefs.SetInt("consecutiveLosses", consecutiveLosses);

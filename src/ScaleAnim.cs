@@ -7,13 +7,15 @@ public class ScaleAnim : MonoBehaviour
     [SerializeField] private float repeatDelay = 1.5f;
     [SerializeField] private int loops = -1;
 
+    private Sequence sequence;
+
     /// <summary>
     /// Repeats the squash-and-stretch bounce every time the object is enabled; loops = -1 keeps it
     /// repeating.
     /// </summary>
     private void OnEnable()
     {
-        var sequence = DOTween.Sequence();
+        sequence = DOTween.Sequence();
         // One cycle lasts 0.15 × 4 + 0.2 = 0.8 s plus repeatDelay, and startDelay comes only
         // before the first cycle.
         sequence.PrependInterval(startDelay)
@@ -24,5 +26,13 @@ public class ScaleAnim : MonoBehaviour
             .Append(transform.DOScale(1f, 0.2f))
             .AppendInterval(repeatDelay)
             .SetLoops(loops);
+    }
+
+    /// <summary>
+    /// Kills the bounce, so each enable runs a single sequence on the scale.
+    /// </summary>
+    private void OnDisable()
+    {
+        sequence.Kill();
     }
 }

@@ -142,13 +142,13 @@ public class UIScrollRectSnap : MonoBehaviour
 
             // Items within one spacing of the center scale toward scaleOfCenter, and farther items
             // stay at 1. For example, 100 units off with spacing 400 lerps at 0.75.
-            if (button_distance > buttonDistance)
+            if (button_distance > Mathf.Abs(buttonDistance))
             {
                 item.localScale = Vector2.one;
             }
             else
             {
-                item.localScale = Vector2.Lerp(Vector2.one, scaleOfCenter, 1f - button_distance / buttonDistance);
+                item.localScale = Vector2.Lerp(Vector2.one, scaleOfCenter, 1f - button_distance / Mathf.Abs(buttonDistance));
             }
         }
     }

@@ -182,6 +182,15 @@ namespace DG.Tweening
         }
     }
 
+    public static class TweenExtensions
+    {
+        /// <summary>Stops the tween where it stands.</summary>
+        public static void Kill(this Tween tween)
+        {
+            DOTween.active.Remove(tween);
+        }
+    }
+
     public static class TweenSettingsExtensions
     {
         public static T SetDelay<T>(this T tween, float delay) where T : Tween

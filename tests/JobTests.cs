@@ -281,6 +281,15 @@ public class JobTests
         Play.Frames(1);
         Assert.Equal(400, Play.Data.coins);
         Assert.Equal(1, Play.Count("rewarded video shown"));
+
+        Transform freeCoins = Play.Active("FreeCoins").transform;
+        Assert.True(Play.Until(() => freeCoins.localScale.x != 1f, 120));
+        Play.Frames(5);
+        freeCoins.gameObject.SetActive(false);
+        freeCoins.gameObject.SetActive(true);
+        Vector3 scale = freeCoins.localScale;
+        Play.Frames(30);
+        Assert.Equal(scale, freeCoins.localScale);
     }
 
     [Fact]

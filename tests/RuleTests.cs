@@ -66,6 +66,13 @@ public class RuleTests
         Assert.Equal(4.86f, Play.Data.hitPointMultiplier, 4);
         Assert.Equal(0, Play.Data.consecutiveWins);
         Assert.Equal(5, Play.Data.GetGamesPlayed());
+
+        Play.Boot();
+        for (int i = 0; i < 4; i++)
+        {
+            Play.Data.OnFailedLevel();
+        }
+        Assert.Equal(0f, PlayerPrefs.GetFloat("hitPointMultiplier"));
     }
 
     [Theory]
